@@ -1,4 +1,4 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using Norrorix.SmartClient.Interfaces;
 
 namespace Norrorix.SmartClient

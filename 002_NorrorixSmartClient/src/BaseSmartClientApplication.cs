@@ -1,6 +1,6 @@
 using System;
 using System.Reflection;
-using Microsoft.Practices.Unity;
+using Unity;
 using Norrorix.SmartClient.Interfaces;
 
 namespace Norrorix.SmartClient

@@ -3,8 +3,9 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Web.Mvc;
+using System.Web.Routing;
 using Norrorix.SmartClient.Menu;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Norrorix.SmartClient.MVC
 {
@@ -25,12 +26,12 @@ namespace Norrorix.SmartClient.MVC
 		/// <summary>
 		/// Exposes the protected resolver so it can be called directly outside the MVC pipeline.
 		/// </summary>
-		public IController GetControllerInstanceTest(Type controllerType)
+		public IController GetControllerInstanceTest(RequestContext requestContext, Type controllerType)
 		{
-			return GetControllerInstance(controllerType);
+			return GetControllerInstance(requestContext, controllerType);
 		}
 
-		protected override IController GetControllerInstance(Type controllerType)
+		protected override IController GetControllerInstance(RequestContext requestContext, Type controllerType)
 		{
 			// A null type means MVC found no matching controller; returning null lets the default
 			// 404 handling run.
@@ -47,7 +48,7 @@ namespace Norrorix.SmartClient.MVC
 			}
 
 			// Get current action from route data (action name, method name (is the same))
-			var methodName = RequestContext.RouteData.Values["action"] as string;
+			var methodName = requestContext.RouteData.Values["action"] as string;
 			if (string.IsNullOrEmpty(methodName))
 			{
 				throw new InvalidOperationException("RouteData for current request does not contain an 'action' value");

@@ -1,5 +1,5 @@
 using Norrorix.SmartClient.Interfaces;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Norrorix.SmartClient.MVC
 {

@@ -3,7 +3,7 @@ using System.Resources;
 using Norrorix.SmartClient.Interfaces;
 using Norrorix.SmartClient.IO;
 using Norrorix.SmartClient.MVC.Services;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Web;
 using System.Web.Routing;
 using System.Web.Mvc;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
+using System.Windows.Input;
 using Norrorix.SmartClient.Interfaces;
 
 namespace Norrorix.SmartClient.Menu
@@ -240,6 +241,15 @@ namespace Norrorix.SmartClient.Menu
         }
 
         public IResourceMapper ResourceMapper
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Gets and sets the command the menu item executes
+        /// </summary>
+        public ICommand Command
         {
             get;
             set;

@@ -1,5 +1,5 @@
 using System;
-using Microsoft.Practices.Unity;
+using Unity;
 using Norrorix.SmartClient.Interfaces;
 using System.Threading;
 using Norrorix.SmartClient.Properties;

@@ -5,7 +5,7 @@ using System.Web;
 using System.Web.Mvc;
 using Norrorix.SmartClient.Menu;
 using Norrorix.SmartClient.TypeHandlers;
-using Microsoft.Practices.Unity;
+using Unity;
 using Norrorix.SmartClient.MVC.Menu;
 
 namespace Norrorix.SmartClient.MVC.TypeHandlers
@@ -21,9 +21,9 @@ namespace Norrorix.SmartClient.MVC.TypeHandlers
 
 		public override bool Handle(Type attachedToClass, MethodInfo attachedToMethod, DependentMenuItemAttribute dependentMenuItemAttribute, Attribute[] allAttributes)
 		{
-            // The trigger name is looked up as a root name, so it must name a top-level menu
-            // collection.
-            MenuItemContainer menuItemContainer = WorkItem.MenuManagers.Find(dependentMenuItemAttribute.TriggerMenuName, isRootName: true);
+            // The items triggered by one item share a container named after the trigger, created
+            // on first use.
+            MenuItemContainer menuItemContainer = WorkItem.MenuManagers.Find(dependentMenuItemAttribute.TriggerMenuName, create: true);
 
 			if (menuItemContainer == null)
 			{

@@ -6,7 +6,7 @@ using Norrorix.SmartClient.Interfaces;
 using Norrorix.SmartClient.Menu;
 using Norrorix.SmartClient.MVC.Menu;
 using Norrorix.SmartClient.TypeHandlers;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Norrorix.SmartClient.MVC.TypeHandlers
 {
