@@ -1,5 +1,8 @@
 using System;
+using System.IO;
+using System.Linq;
 using Norrorix.SmartClient.Interfaces;
+using Norrorix.SmartClient.IO;
 using Norrorix.SmartClient.Services;
 using Norrorix.SmartClient.TypeHandlers;
 using Unity;
@@ -37,28 +40,45 @@ namespace Norrorix.SmartClient.Tests
     {
         public override void RegisterServices(IUnityContainer services)
         {
+            services.RegisterInstance("TestModule", new Person { Name = "Registered by TestModule" });
         }
 
         public override void RegisterTranslators(IEntityTranslatorService entityTranslatorService)
         {
+            entityTranslatorService.RegisterEntityTranslator(new PersonTranslator());
         }
     }
 
     public class SmartClientTests
     {
+        private static BaseSmartClientApplication StartApplication(EventHandler<EventArgs<IUnityContainer>> onRegisterInternalServices)
+        {
+            var application = new BaseSmartClientApplication();
+            application.OnRegisterInternalServices += onRegisterInternalServices;
+            application.RegisterAssembly(typeof(BaseModule).Assembly);
+            application.RegisterAssembly(typeof(TestModule).Assembly);
+            application.ApplicationStart();
+            return (application);
+        }
+
         [Fact]
         public void ApplicationStartRegistersTheModulesOfTheScannedAssemblies()
         {
-            var application = new BaseSmartClientApplication();
             IUnityContainer received = null;
-            application.OnRegisterInternalServices += (sender, args) => received = args.Value;
-            application.RegisterAssembly(typeof(BaseModule).Assembly);
-            application.RegisterAssembly(typeof(TestModule).Assembly);
 
-            application.ApplicationStart();
+            var application = StartApplication((sender, args) => received = args.Value);
 
             Assert.Same(application.WorkItem.Services, received);
             Assert.Contains(application.WorkItem.Services.ResolveAll<IBaseModule>(), module => module is TestModule);
+        }
+
+        [Fact]
+        public void ApplicationStartInitializesTheModules()
+        {
+            IUnityContainer services = StartApplication((sender, args) => { }).WorkItem.Services;
+
+            Assert.Equal("Registered by TestModule", services.Resolve<Person>("TestModule").Name);
+            Assert.Equal("Ann", services.Resolve<IEntityTranslatorService>().Translate<PersonDto>(new Person { Name = "Ann" }).FullName);
         }
 
         [Fact]
@@ -86,6 +106,55 @@ namespace Norrorix.SmartClient.Tests
             var error = Assert.Throws<ArgumentException>(() => handler.Handle(typeof(Person)));
 
             Assert.Contains("Person", error.Message);
+        }
+
+        private static string WriteModulesFile(string fileName, params string[] modules)
+        {
+            File.WriteAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, fileName), "<Modules>" + string.Concat(modules) + "</Modules>");
+            return (fileName);
+        }
+
+        private static string[] RegisteredNames(TestApplication application)
+        {
+            return (application.WorkItem.GetRegisteredAssemblies().Select(assembly => assembly.GetName().Name).ToArray());
+        }
+
+        [Fact]
+        public void LoadModulesRegistersTheAssembliesOfTheModulesFileInOrder()
+        {
+            var application = new TestApplication();
+            string modulesFile = WriteModulesFile("Modules.xml",
+                "<ModuleDefinition><ModuleName>Web</ModuleName><FilePath>Norrorix.Web.dll</FilePath></ModuleDefinition>",
+                "<ModuleDefinition><ModuleName>Menu</ModuleName><FilePath>Norrorix.SmartClient.Windows.Menu.dll</FilePath></ModuleDefinition>");
+
+            ModuleLoader.LoadModules(application, modulesFile);
+
+            Assert.Equal(new[] { "Norrorix.Web", "Norrorix.SmartClient.Windows.Menu" }, RegisteredNames(application));
+        }
+
+        [Fact]
+        public void LoadModulesStopsAtAModuleWithoutPathAndAtAMissingFile()
+        {
+            var application = new TestApplication();
+            string modulesFile = WriteModulesFile("ModulesWithoutPath.xml",
+                "<ModuleDefinition><ModuleName>Web</ModuleName><FilePath>Norrorix.Web.dll</FilePath></ModuleDefinition>",
+                "<ModuleDefinition><ModuleName>Pathless</ModuleName></ModuleDefinition>");
+
+            var error = Assert.Throws<InvalidOperationException>(() => ModuleLoader.LoadModules(application, modulesFile));
+
+            Assert.Contains("Pathless", error.Message);
+            Assert.Equal(new[] { "Norrorix.Web" }, RegisteredNames(application));
+            Assert.Throws<FileNotFoundException>(() => ModuleLoader.LoadModules(application, "NoSuchModules.xml"));
+        }
+
+        [Fact]
+        public void AutoLoadModulesMatchesPrefixesIgnoringCaseAndRegistersEachAssemblyOnce()
+        {
+            var application = new TestApplication();
+
+            ModuleLoader.AutoLoadModules(application, new[] { "norrorix.smartclient.mvc", "NORRORIX.SMARTCLIENT.MVC," });
+
+            Assert.Equal(new[] { "Norrorix.SmartClient.MVC" }, RegisteredNames(application));
         }
     }
 }

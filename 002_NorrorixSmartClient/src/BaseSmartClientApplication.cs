@@ -89,6 +89,9 @@ namespace Norrorix.SmartClient
                     WorkItem.HandleType(assemblyType);
                 }
             }
+
+            // Initialize the modules, now that their types are registered
+            WorkItem.Initialize();
         }
     }
 }
