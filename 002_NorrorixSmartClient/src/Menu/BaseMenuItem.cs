@@ -228,9 +228,9 @@ namespace Norrorix.SmartClient.Menu
         {
             get
             {
-                // CanExecute is false or DisplayPolicy is not hidden
+                // CanExecute is false and DisplayPolicy is hidden
                
-                if (!CanExecute || DisplayPolicy != MenuItemDisabledPolicy.Hide)
+                if (!CanExecute && DisplayPolicy == MenuItemDisabledPolicy.Hide)
                 {
                     return (false);
                 }

@@ -13,10 +13,6 @@ namespace Norrorix.SmartClient.Menu
         /// Find returns the first one with a matching title.
         /// </summary>
         private List<MenuItemContainer> m_MenuManagers = new List<MenuItemContainer>();
-        /// <summary>
-        /// Cache of dependent-item chains, keyed by the starting item's name.
-        /// </summary>
-        private Dictionary<string, ReadOnlyCollection<BaseMenuItem>> m_SelectedMenuItems = new Dictionary<string,ReadOnlyCollection<BaseMenuItem>>();
 
 
         public MenuItemContainer FallbackMenuManager
@@ -107,13 +103,8 @@ namespace Norrorix.SmartClient.Menu
 
             #endregion
 
-            // The cache is keyed by item name alone and kept for the life of this manager. The
-            // collection name only matters on the first call.
-            if (m_SelectedMenuItems.ContainsKey(menuItemName))
-            {
-                return (m_SelectedMenuItems[menuItemName]);
-            }
-
+            // Computed on each call, because which items are visible depends on the current
+            // principal.
             List<BaseMenuItem> selectedMenus = new List<BaseMenuItem>();
 
             MenuItemContainer menuItemContainer = this.Find(menuCollectionName, false);
@@ -140,9 +131,7 @@ namespace Norrorix.SmartClient.Menu
                 }
             }
 
-            m_SelectedMenuItems.Add(menuItemName, new ReadOnlyCollection<BaseMenuItem>(selectedMenus));
-
-            return (m_SelectedMenuItems[menuItemName]);
+            return (new ReadOnlyCollection<BaseMenuItem>(selectedMenus));
         }
     }
 }

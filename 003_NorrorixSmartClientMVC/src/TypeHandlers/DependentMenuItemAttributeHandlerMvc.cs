@@ -46,13 +46,13 @@ namespace Norrorix.SmartClient.MVC.TypeHandlers
 		        var authorize = (AuthorizeAttribute)authorizeAttribute;
 		        if (!string.IsNullOrEmpty(authorize.Roles))
 		        {
-		            // Comma-separated lists are split without trimming, so "Admin, User" yields "
-		            // User" with a leading space.
-		            menuItem.AddRequiredRoles(authorize.Roles.Split(','));
+		            // Comma-separated lists are split and each name trimmed, as AuthorizeAttribute
+		            // does, so "Admin, User" yields "User".
+		            menuItem.AddRequiredRoles(authorize.Roles.Split(',').Select(role => role.Trim()).ToArray());
 		        }
 		        if (!string.IsNullOrEmpty(authorize.Users))
 		        {
-		            menuItem.AddRequiredUsers(authorize.Users.Split(','));
+		            menuItem.AddRequiredUsers(authorize.Users.Split(',').Select(user => user.Trim()).ToArray());
 		        }
 		    }
 

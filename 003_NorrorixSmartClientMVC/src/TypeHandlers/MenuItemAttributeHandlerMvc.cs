@@ -61,13 +61,13 @@ namespace Norrorix.SmartClient.MVC.TypeHandlers
 		        var authorize = (AuthorizeAttribute) authorizeAttribute;
 		        if (!string.IsNullOrEmpty(authorize.Roles))
 		        {
-		            // The roles string is split on commas with no trimming or dedupe, so "A,B"
-		            // yields two roles.
-		            menuItem.AddRequiredRoles(authorize.Roles.Split(','));
+		            // The roles string is split on commas and each name trimmed, as AuthorizeAttribute
+		            // does, so "A, B" yields two roles.
+		            menuItem.AddRequiredRoles(authorize.Roles.Split(',').Select(role => role.Trim()).ToArray());
 		        }
 		        if (!string.IsNullOrEmpty(authorize.Users))
 		        {
-		            menuItem.AddRequiredUsers(authorize.Users.Split(','));
+		            menuItem.AddRequiredUsers(authorize.Users.Split(',').Select(user => user.Trim()).ToArray());
 		        }
 		    }
 
