@@ -73,16 +73,23 @@ namespace Norrorix.Web
                 return false;
 
             MembershipUser u = users.First();
-
-            return u.ChangePassword(oldPassword, newPassword);
+            if(u.GetPasswordFromMemory() != oldPassword)
+                return false;
+            u.SetPassword(newPassword);
+            return true;
         }
 
         public override bool ChangePasswordQuestionAndAnswer(string username, string password, string newPasswordQuestion, string newPasswordAnswer)
         {
             MembershipUser user = GetUser(username, false);
-            if(user == null)
+            if(user == null || user.GetPasswordFromMemory() != password)
                 return false;
-            return user.ChangePasswordQuestionAndAnswer(password, newPasswordQuestion, newPasswordAnswer);
+            // MembershipUser has no setter for the question, so the user is replaced by a copy
+            // holding the new one; the password and answer are kept by user name.
+            m_Users[m_Users.IndexOf(user)] = new MembershipUser(Name, user.UserName, user.ProviderUserKey, user.Email, newPasswordQuestion, user.Comment,
+                user.IsApproved, user.IsLockedOut, user.CreationDate, user.LastLoginDate, user.LastActivityDate, user.LastPasswordChangedDate, user.LastLockoutDate);
+            user.SetPasswordAnswer(newPasswordAnswer);
+            return true;
         }
 
         /// <summary>
@@ -200,13 +207,11 @@ namespace Norrorix.Web
 
         public override MembershipUser GetUser(object providerUserKey, bool userIsOnline)
         {
-            // A match needs both the key and the online state, so a user who is offline is not
-            // found when userIsOnline is true.
+            // userIsOnline only asks to mark the user active, so the key alone finds the user.
             if(providerUserKey == null)
                 throw new ArgumentNullException("providerUserKey");
             return (from u in Users
-                    where Equals(u.ProviderUserKey, providerUserKey) &&
-                          u.IsOnline == userIsOnline
+                    where Equals(u.ProviderUserKey, providerUserKey)
                     select u).FirstOrDefault();
         }
 

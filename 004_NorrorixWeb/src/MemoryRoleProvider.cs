@@ -53,8 +53,8 @@ namespace Norrorix.Web
                                    select r;
                 if(invalidRoles.Count() > 0)
                     throw new InvalidOperationException("One or more provided role names are not defined as a role");
-                // No duplicate check: assigning a role twice stores it twice.
-                m_RoleUsers[username].AddRange(roleNames);
+                // A role the user already holds is not stored again.
+                m_RoleUsers[username].AddRange(roleNames.Except(m_RoleUsers[username]));
             }
         }
 
@@ -152,7 +152,7 @@ namespace Norrorix.Web
             {
                 foreach(var roleName in roleNames)
                 {
-                    // Remove takes out only one copy, so a role assigned twice stays once.
+                    // A user holds each role once, so Remove takes it away.
                     userWithRoleToBeRemoved.Value.Remove(roleName);
                 }
             }

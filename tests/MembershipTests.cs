@@ -1,0 +1,151 @@
+using System;
+using System.Linq;
+using System.Web.Security;
+using Xunit;
+
+namespace Norrorix.Web.Tests
+{
+    /// <summary>
+    /// The providers come from App.config, and their users and roles are shared: each test has
+    /// its own names.
+    /// </summary>
+    public class MembershipTests
+    {
+        private static MembershipUser CreateUser(string name)
+        {
+            MembershipCreateStatus status;
+            return (Membership.CreateUser(name, "secret1!", name + "@example.org", "Pet?", "Rex", true, out status));
+        }
+
+        private static string[] Names(MembershipUserCollection users)
+        {
+            return (users.Cast<MembershipUser>().Select(user => user.UserName).ToArray());
+        }
+
+        [Fact]
+        public void MembershipManagesUsers()
+        {
+            MembershipUser ann = CreateUser("job.ann");
+            CreateUser("job.bob");
+
+            Assert.True(Membership.ValidateUser("job.ann", "secret1!"));
+            Assert.Equal("job.ann@example.org", Membership.GetUser("job.ann").Email);
+            Assert.Equal("job.ann", Membership.GetUser(ann.ProviderUserKey).UserName);
+            Assert.Equal(new[] { "job.ann" }, Names(Membership.FindUsersByName("job.an")));
+            Assert.Equal(new[] { "job.bob" }, Names(Membership.FindUsersByEmail("job.bob@")));
+            Assert.Contains("job.bob", Names(Membership.GetAllUsers()));
+            Assert.Equal(0, Membership.GetNumberOfUsersOnline());
+            Assert.Equal("secret1!", Membership.Provider.GetPassword("job.ann", "Rex"));
+            Assert.True(Membership.Provider.ChangePassword("job.ann", "secret1!", "secret2!"));
+            Assert.True(Membership.Provider.ChangePasswordQuestionAndAnswer("job.ann", "secret2!", "Car?", "Volvo"));
+            Assert.Equal("start123", Membership.Provider.ResetPassword("job.ann", "Volvo"));
+            Assert.True(Membership.DeleteUser("job.ann"));
+            Assert.Null(Membership.GetUser("job.ann"));
+        }
+
+        [Fact]
+        public void ChangePasswordNeedsTheOldPassword()
+        {
+            CreateUser("change.ann");
+
+            Assert.False(Membership.Provider.ChangePassword("change.nobody", "secret1!", "secret2!"));
+            Assert.False(Membership.Provider.ChangePassword("change.ann", "wrong", "secret2!"));
+            Assert.True(Membership.Provider.ChangePassword("change.ann", "secret1!", "secret2!"));
+            Assert.True(Membership.ValidateUser("change.ann", "secret2!"));
+            Assert.False(Membership.ValidateUser("change.ann", "secret1!"));
+        }
+
+        [Fact]
+        public void ChangePasswordQuestionAndAnswerNeedsThePassword()
+        {
+            CreateUser("question.ann");
+
+            Assert.False(Membership.Provider.ChangePasswordQuestionAndAnswer("question.nobody", "secret1!", "Car?", "Volvo"));
+            Assert.False(Membership.Provider.ChangePasswordQuestionAndAnswer("question.ann", "wrong", "Car?", "Volvo"));
+            Assert.True(Membership.Provider.ChangePasswordQuestionAndAnswer("question.ann", "secret1!", "Car?", "Volvo"));
+            Assert.Equal("Car?", Membership.GetUser("question.ann").PasswordQuestion);
+            Assert.Equal(string.Empty, Membership.Provider.ResetPassword("question.ann", "Rex"));
+            Assert.Equal("start123", Membership.Provider.ResetPassword("question.ann", "VOLVO"));
+            Assert.True(Membership.ValidateUser("question.ann", "start123"));
+        }
+
+        [Fact]
+        public void UsersAreFoundByKeyWhateverTheOnlineState()
+        {
+            MembershipUser ann = CreateUser("key.ann");
+
+            Assert.Equal("key.ann", Membership.Provider.GetUser(ann.ProviderUserKey, true).UserName);
+            Assert.Equal("key.ann", Membership.Provider.GetUser(ann.ProviderUserKey, false).UserName);
+        }
+
+        [Fact]
+        public void UnknownUsersAndEmptyPasswordsAreRefused()
+        {
+            MembershipCreateStatus status;
+
+            Assert.Throws<InvalidOperationException>(() => Membership.Provider.GetPassword("refused.nobody", "Rex"));
+            Assert.Throws<ArgumentNullException>(() => Membership.Provider.CreateUser("refused.ann", string.Empty, "ann@example.org", "Pet?", "Rex", true, null, out status));
+            Assert.Null(Membership.GetUser("refused.ann"));
+        }
+
+        [Fact]
+        public void RolesManageUsersInRoles()
+        {
+            CreateUser("roles.ann");
+            CreateUser("roles.bob");
+            Roles.CreateRole("RolesEditor");
+            Roles.CreateRole("RolesReader");
+
+            Roles.AddUsersToRoles(new[] { "roles.ann", "roles.bob" }, new[] { "RolesEditor", "RolesReader" });
+
+            Assert.True(Roles.RoleExists("RolesEditor"));
+            Assert.Contains("RolesReader", Roles.GetAllRoles());
+            Assert.Equal(new[] { "RolesEditor", "RolesReader" }, Roles.GetRolesForUser("roles.ann"));
+            Assert.True(Roles.IsUserInRole("roles.bob", "RolesEditor"));
+            Assert.Equal(new[] { "roles.bob" }, Roles.FindUsersInRole("RolesEditor", "ROLES.B"));
+            Roles.RemoveUsersFromRoles(new[] { "roles.bob" }, new[] { "RolesEditor" });
+            Assert.False(Roles.IsUserInRole("roles.bob", "RolesEditor"));
+            Assert.Throws<InvalidOperationException>(() => Roles.DeleteRole("RolesReader", true));
+            Assert.True(Roles.DeleteRole("RolesReader", false));
+            Assert.False(Roles.IsUserInRole("roles.ann", "RolesReader"));
+            Assert.False(Roles.RoleExists("RolesReader"));
+        }
+
+        [Fact]
+        public void RolesNeedAnExistingUserAndADefinedRole()
+        {
+            CreateUser("undefined.ann");
+            Roles.CreateRole("UndefinedEditor");
+
+            Assert.Throws<InvalidOperationException>(() => Roles.AddUsersToRoles(new[] { "undefined.nobody" }, new[] { "UndefinedEditor" }));
+            Assert.Throws<InvalidOperationException>(() => Roles.AddUsersToRoles(new[] { "undefined.ann" }, new[] { "UndefinedRole" }));
+            Assert.Empty(Roles.GetRolesForUser("undefined.ann"));
+        }
+
+        [Fact]
+        public void ARoleGivenTwiceIsHeldOnceAndRemovedOnce()
+        {
+            CreateUser("twice.ann");
+            Roles.CreateRole("TwiceEditor");
+
+            Roles.AddUsersToRoles(new[] { "twice.ann" }, new[] { "TwiceEditor" });
+            Roles.AddUsersToRoles(new[] { "twice.ann" }, new[] { "TwiceEditor" });
+
+            Assert.Equal(new[] { "TwiceEditor" }, Roles.GetRolesForUser("twice.ann"));
+            Roles.RemoveUsersFromRoles(new[] { "twice.ann" }, new[] { "TwiceEditor" });
+            Assert.False(Roles.IsUserInRole("twice.ann", "TwiceEditor"));
+        }
+
+        [Fact]
+        public void DeletingAUserTakesItOutOfItsRoles()
+        {
+            CreateUser("deleted.ann");
+            Roles.CreateRole("DeletedEditor");
+            Roles.AddUsersToRoles(new[] { "deleted.ann" }, new[] { "DeletedEditor" });
+
+            Assert.True(Membership.DeleteUser("deleted.ann"));
+
+            Assert.False(Roles.IsUserInRole("deleted.ann", "DeletedEditor"));
+        }
+    }
+}
