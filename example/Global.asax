@@ -1,0 +1,1 @@
+<%@ Application Inherits="SmartClientExample.Global" Language="C#" %>
