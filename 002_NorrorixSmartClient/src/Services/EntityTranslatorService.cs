@@ -6,7 +6,7 @@ using Norrorix.SmartClient.Interfaces;
 namespace Norrorix.SmartClient.Services
 {
     /// <summary>
-    /// Translates entities through the registered translators, the first registered one that can
+    /// Translates entities through the registered translators; the first registered one that can
     /// translate the pair wins.
     /// </summary>
     public class EntityTranslatorService : IEntityTranslatorService
