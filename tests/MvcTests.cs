@@ -25,7 +25,7 @@ namespace Norrorix.SmartClient.Tests
             return (null);
         }
 
-        [MenuItem("TestMain", "Admin", "Admin", SortIndex = 2)]
+        [MenuItem("TestMain", "Admin", "Admin", SortIndex = 2, UseResourceMapper = false)]
         [Authorize(Roles = "Admin, User", Users = "ann, bob")]
         public ActionResult Admin()
         {

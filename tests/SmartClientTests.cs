@@ -124,8 +124,8 @@ namespace Norrorix.SmartClient.Tests
         {
             var application = new TestApplication();
             string modulesFile = WriteModulesFile("Modules.xml",
-                "<ModuleDefinition><ModuleName>Web</ModuleName><FilePath>Norrorix.Web.dll</FilePath></ModuleDefinition>",
-                "<ModuleDefinition><ModuleName>Menu</ModuleName><FilePath>Norrorix.SmartClient.Windows.Menu.dll</FilePath></ModuleDefinition>");
+                "<Module><ModuleName>Web</ModuleName><FilePath>Norrorix.Web.dll</FilePath></Module>",
+                "<Module><ModuleName>Menu</ModuleName><FilePath>Norrorix.SmartClient.Windows.Menu.dll</FilePath></Module>");
 
             ModuleLoader.LoadModules(application, modulesFile);
 
@@ -137,8 +137,8 @@ namespace Norrorix.SmartClient.Tests
         {
             var application = new TestApplication();
             string modulesFile = WriteModulesFile("ModulesWithoutPath.xml",
-                "<ModuleDefinition><ModuleName>Web</ModuleName><FilePath>Norrorix.Web.dll</FilePath></ModuleDefinition>",
-                "<ModuleDefinition><ModuleName>Pathless</ModuleName></ModuleDefinition>");
+                "<Module><ModuleName>Web</ModuleName><FilePath>Norrorix.Web.dll</FilePath></Module>",
+                "<Module><ModuleName>Pathless</ModuleName></Module>");
 
             var error = Assert.Throws<InvalidOperationException>(() => ModuleLoader.LoadModules(application, modulesFile));
 

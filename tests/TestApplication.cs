@@ -23,7 +23,7 @@ namespace Norrorix.SmartClient.Tests
 
         public override ResourceManager[] RegisterResourceManagers()
         {
-            return (new ResourceManager[] { new TitleResources { { 1030, "Home", "Hjem" } } });
+            return (new ResourceManager[] { new TitleResources { { 1030, "Home", "Hjem" }, { 1030, "Admin", "Administration" } } });
         }
 
         public override void RegisterRoutes()

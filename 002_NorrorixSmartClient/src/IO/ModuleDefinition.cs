@@ -5,7 +5,7 @@ namespace Norrorix.SmartClient.IO
     /// <summary>
     /// Represents the module definition
     /// </summary>
-    [XmlRoot("Module")]
+    [XmlType("Module")]
     public class ModuleDefinition
     {
         /// <summary>

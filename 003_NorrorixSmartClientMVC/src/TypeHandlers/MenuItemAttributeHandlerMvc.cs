@@ -45,7 +45,7 @@ namespace Norrorix.SmartClient.MVC.TypeHandlers
 
 			var menuItem = new MenuItem(typedAttribute.MenuItemName, typedAttribute.MenuTitle, typedAttribute.ToolTip, typedAttribute.DisabledPolicy)
 			               	{
-			               		ResourceMapper = this.ResourceMapper,
+			               		ResourceMapper = typedAttribute.UseResourceMapper ? this.ResourceMapper : null,
 				                SortIndex = typedAttribute.SortIndex,
 				                CanExecuteEvaluator = typedAttribute.DisplayMenuEvaluator,
 				                ControllerName = NameResolver.GetControllerName(attachedToClass),
