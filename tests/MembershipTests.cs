@@ -35,7 +35,8 @@ namespace Norrorix.Web.Tests
             Assert.Equal(new[] { "job.bob" }, Names(Membership.FindUsersByEmail("job.bob@")));
             Assert.Contains("job.bob", Names(Membership.GetAllUsers()));
             Assert.Equal(0, Membership.GetNumberOfUsersOnline());
-            Assert.Equal("secret1!", Membership.Provider.GetPassword("job.ann", "Rex"));
+            Assert.Equal("secret1!", Membership.Provider.GetPassword("job.ann", "REX"));
+            Assert.Throws<MembershipPasswordException>(() => Membership.Provider.GetPassword("job.ann", "Cat"));
             Assert.True(Membership.Provider.ChangePassword("job.ann", "secret1!", "secret2!"));
             Assert.True(Membership.Provider.ChangePasswordQuestionAndAnswer("job.ann", "secret2!", "Car?", "Volvo"));
             Assert.Equal("start123", Membership.Provider.ResetPassword("job.ann", "Volvo"));
@@ -109,6 +110,28 @@ namespace Norrorix.Web.Tests
             Assert.True(Roles.DeleteRole("RolesReader", false));
             Assert.False(Roles.IsUserInRole("roles.ann", "RolesReader"));
             Assert.False(Roles.RoleExists("RolesReader"));
+        }
+
+        [Fact]
+        public void RolesMatchUserNamesWithoutRegardToCase()
+        {
+            CreateUser("case.ann");
+            CreateUser("CASE.ANN");
+            Roles.CreateRole("CaseEditor");
+            try
+            {
+                Roles.AddUsersToRoles(new[] { "case.ann" }, new[] { "CaseEditor" });
+                Roles.AddUsersToRoles(new[] { "CASE.ANN" }, new[] { "CaseEditor" });
+
+                Assert.True(Roles.IsUserInRole("case.ann", "CaseEditor"));
+                Roles.RemoveUsersFromRoles(new[] { "Case.Ann" }, new[] { "CaseEditor" });
+                Assert.False(Roles.IsUserInRole("case.ann", "CaseEditor"));
+            }
+            finally
+            {
+                // Membership's user collections tell no names apart by case, so GetAllUsers needs one of the two gone
+                Membership.DeleteUser("CASE.ANN");
+            }
         }
 
         [Fact]

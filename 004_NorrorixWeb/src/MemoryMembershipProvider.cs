@@ -144,7 +144,7 @@ namespace Norrorix.Web
         public override MembershipUserCollection FindUsersByEmail(string emailToMatch, int pageIndex, int pageSize, out int totalRecords)
         {
             var users = from user in Users
-                        where user.Email.Contains(emailToMatch)
+                        where user.Email != null && user.Email.Contains(emailToMatch)
                         select user;
             // Only the local copies are changed, so every match is returned on one page.
             pageIndex = 0;
@@ -184,8 +184,8 @@ namespace Norrorix.Web
         }
 
         /// <summary>
-        /// The answer is not checked; the stored password is returned to any caller who knows the
-        /// user name.
+        /// The stored password is returned only for the user's answer, compared without regard to
+        /// case as ResetPassword does.
         /// </summary>
         public override string GetPassword(string username, string answer)
         {
@@ -195,6 +195,8 @@ namespace Norrorix.Web
             if(users.Count() == 0)
                 throw new InvalidOperationException("No such user");
             MembershipUser u = users.First();
+            if(String.Compare(u.GetPasswordAnswer(), answer, true, CultureInfo.CurrentCulture) != 0)
+                throw new MembershipPasswordException("The password answer is wrong");
             return u.GetPasswordFromMemory();
         }
 
@@ -301,7 +303,7 @@ namespace Norrorix.Web
         public override bool ValidateUser(string username, string password)
         {
             var users = from user in Users
-                        where user.UserName == username && user.GetPassword() == password
+                        where user.UserName == username && user.GetPasswordFromMemory() == password
                         select user;
             // With duplicate user names and the same password, the count would be 2, and
             // validation would return false.

@@ -27,7 +27,7 @@ namespace Norrorix.Web
         public void Reset()
         {
             m_Roles = new List<string>();
-            m_RoleUsers = new Dictionary<string, List<string>>();
+            m_RoleUsers = new Dictionary<string, List<string>>(StringComparer.CurrentCultureIgnoreCase);
         }
 
         public override void AddUsersToRoles(string[] usernames, string[] roleNames)
@@ -36,6 +36,12 @@ namespace Norrorix.Web
                 throw new ArgumentNullException("usernames");
             if(roleNames == null)
                 throw new ArgumentNullException("roleNames");
+            // Checked before any user is changed, so an undefined role leaves every user as it was.
+            var invalidRoles = from r in roleNames
+                               where !m_Roles.Contains(r)
+                               select r;
+            if(invalidRoles.Count() > 0)
+                throw new InvalidOperationException("One or more provided role names are not defined as a role");
             foreach(string username in usernames)
             {
                 // Goes through the static Membership API, so the user must exist in the configured
@@ -43,16 +49,10 @@ namespace Norrorix.Web
                 var user = Membership.GetUser(username);
                 if(user == null)
                     throw new InvalidOperationException("User [" + username + "] does not exist");
+                // Keyed without regard to case, as the lookups below compare names, so each user
+                // has one entry whatever the spelling.
                 if(!m_RoleUsers.ContainsKey(username))
                     m_RoleUsers.Add(username, new List<string>());
-                // Checked once per user, after the user's entry may already have been added. An
-                // undefined role therefore leaves an empty entry behind, and any earlier users in
-                // the array keep their new roles.
-                var invalidRoles = from r in roleNames
-                                   where !m_Roles.Contains(r)
-                                   select r;
-                if(invalidRoles.Count() > 0)
-                    throw new InvalidOperationException("One or more provided role names are not defined as a role");
                 // A role the user already holds is not stored again.
                 m_RoleUsers[username].AddRange(roleNames.Except(m_RoleUsers[username]));
             }
@@ -111,7 +111,7 @@ namespace Norrorix.Web
         {
             if(string.IsNullOrEmpty(username))
                 throw new ArgumentNullException("username");
-            // Names are compared case-insensitively; the first matching entry wins.
+            // Names are compared case-insensitively; a user has one entry.
             var roles = from role in m_RoleUsers
                         where String.Compare(role.Key, username, true, CultureInfo.CurrentCulture) == 0
                         select role.Value;
@@ -136,17 +136,14 @@ namespace Norrorix.Web
                            where String.Compare(userRole.Key, username, true, CultureInfo.CurrentCulture) == 0 &&
                                  userRole.Value.Contains(roleName)
                            select userRole.Key;
-            // With two entries whose names differ only in case, both match, the count is 2, and
-            // the result is false.
             return xactions.Count() == 1;
         }
 
         public override void RemoveUsersFromRoles(string[] usernames, string[] roleNames)
         {
-            // Here names are matched exactly and case-sensitively, unlike the lookups above, so a
-            // name spelled with different case is not removed.
+            // Names are matched case-insensitively, as in the lookups above.
             var usersAndRoles = from userRole in m_RoleUsers
-                                where usernames.Contains(userRole.Key) && userRole.Value.Where(rname => roleNames.Contains(rname)).Count() != 0
+                                where usernames.Contains(userRole.Key, StringComparer.CurrentCultureIgnoreCase) && userRole.Value.Where(rname => roleNames.Contains(rname)).Count() != 0
                                 select userRole;
             foreach(var userWithRoleToBeRemoved in usersAndRoles)
             {
