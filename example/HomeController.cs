@@ -51,7 +51,7 @@ namespace SmartClientExample
                 var container = entry.Value as MenuItemContainer;
                 foreach (MenuItem item in container != null ? container.ChildItems : (IEnumerable<BaseMenuItem>)entry.Value)
                 {
-                    text.AppendLine(item == null ? "  (not visible)" : "  " + item.MenuItemTitle + " (" + item.ControllerName + "/" + item.MethodName + ")");
+                    text.AppendLine("  " + item.MenuItemTitle + " (" + item.ControllerName + "/" + item.MethodName + ")");
                 }
             }
             return (Content(text.ToString(), "text/plain"));

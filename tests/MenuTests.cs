@@ -70,6 +70,7 @@ namespace Norrorix.SmartClient.Tests
             manager.Create("B").AddMenuItem(new BaseMenuItem("B", "C", "C", string.Empty));
 
             Assert.Equal(new[] { "A", "B", "C" }, manager.GetSelectedMenuItems("A", "Main").Select(item => item.MenuItemName));
+            Assert.Empty(manager.GetSelectedMenuItems("A", "Missing"));
         }
 
         [Fact]
@@ -80,7 +81,7 @@ namespace Norrorix.SmartClient.Tests
             manager.Create("Main").AddMenuItem(item);
 
             SetPrincipal("guest");
-            Assert.Equal(new BaseMenuItem[] { null }, manager.GetSelectedMenuItems("A", "Main"));
+            Assert.Empty(manager.GetSelectedMenuItems("A", "Main"));
             SetPrincipal("ann", "Admin");
             Assert.Equal(new[] { item }, manager.GetSelectedMenuItems("A", "Main"));
         }

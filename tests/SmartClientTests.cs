@@ -127,7 +127,11 @@ namespace Norrorix.SmartClient.Tests
                 "<Module><ModuleName>Web</ModuleName><FilePath>Norrorix.Web.dll</FilePath></Module>",
                 "<Module><ModuleName>Menu</ModuleName><FilePath>Norrorix.SmartClient.Windows.Menu.dll</FilePath></Module>");
 
-            ModuleLoader.LoadModules(application, modulesFile);
+            // Another reader holds the file open meanwhile
+            using (File.OpenRead(application.ResolveRelativePath(modulesFile)))
+            {
+                ModuleLoader.LoadModules(application, modulesFile);
+            }
 
             Assert.Equal(new[] { "Norrorix.Web", "Norrorix.SmartClient.Windows.Menu" }, RegisteredNames(application));
         }

@@ -36,8 +36,9 @@ namespace Norrorix.SmartClient.IO
 
             ModuleDefinitionCollection definitionList = null;
 
-            // FileMode.Open throws if the resolved config file does not exist.
-            using (FileStream fs = File.Open(application.ResolveRelativePath(configFilePath), FileMode.Open))
+            // FileMode.Open throws if the resolved config file does not exist. The file is only read,
+            // and other readers may hold it open.
+            using (FileStream fs = File.Open(application.ResolveRelativePath(configFilePath), FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(ModuleDefinitionCollection));
 

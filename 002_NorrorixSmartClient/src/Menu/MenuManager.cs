@@ -110,9 +110,12 @@ namespace Norrorix.SmartClient.Menu
             MenuItemContainer menuItemContainer = this.Find(menuCollectionName, false);
 
             // Only visible children are searched, because ChildItems enumeration skips hidden
-            // ones.
-            BaseMenuItem menuItem = menuItemContainer.ChildItems.FirstOrDefault(menu => menu.MenuItemName == menuItemName);
-            selectedMenus.Add(menuItem);
+            // ones. With no such container or item nothing is selected.
+            BaseMenuItem menuItem = menuItemContainer != null ? menuItemContainer.ChildItems.FirstOrDefault(menu => menu.MenuItemName == menuItemName) : null;
+            if (menuItem != null)
+            {
+                selectedMenus.Add(menuItem);
+            }
             
             // Follows triggers across all containers. For example, with A in the given collection,
             // B triggered by A and C triggered by B, the result is [A, B, C].
