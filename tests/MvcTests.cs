@@ -101,6 +101,7 @@ namespace Norrorix.SmartClient.Tests
             Assert.Equal(new[] { "Details" }, ((IEnumerable<BaseMenuItem>)index[ControllerFactoryEx.DependentMenuItems]).Select(item => item.MenuItemName));
             Assert.Empty((IEnumerable<BaseMenuItem>)admin[ControllerFactoryEx.DependentMenuItems]);
             Assert.Empty(((Controller)request("Plain", typeof(HomeController))).ViewData);
+            Assert.True(((Controller)request("index", typeof(HomeController))).ViewData.ContainsKey(ControllerFactoryEx.SelectedMenuItems));
             Assert.Throws<InvalidOperationException>(() => request(null, typeof(HomeController)));
             Assert.Null(request("Index", null));
         }

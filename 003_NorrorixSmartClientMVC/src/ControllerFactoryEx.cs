@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Reflection;
 using System.Web.Mvc;
 using System.Web.Routing;
 using Norrorix.SmartClient.Menu;
@@ -55,7 +56,8 @@ namespace Norrorix.SmartClient.MVC
 			}
 
 			// Fint current method by action name, fint MenuItemAttribute on controller memeber (method)
-			var methodInfo = controllerType.GetMember(methodName).FirstOrDefault();
+			// MVC matches action names without regard to case, and so does this lookup
+			var methodInfo = controllerType.GetMember(methodName, BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static | BindingFlags.IgnoreCase).FirstOrDefault();
 			var attribute = methodInfo != null ? methodInfo.GetCustomAttributes(typeof(MenuItemAttribute), true).FirstOrDefault() as MenuItemAttribute : null;
 			if (attribute != null)	// if attribute is set - load and set current MenuManager collection for current controller as ViewData
 			{
