@@ -52,23 +52,23 @@ namespace Norrorix.Web
             return s_UserPasswords[user.UserName];
         }
 
-        private static Dictionary<string, string> s_UserPasswordQuestions = new Dictionary<string, string>();
+        private static Dictionary<string, string> s_UserPasswordAnswers = new Dictionary<string, string>();
         /// <summary>
         /// Unlike SetPassword, a null or empty answer is stored as given.
         /// </summary>
         internal static void SetPasswordAnswer(this MembershipUser user, string passwordAnswer)
         {
-            if(!s_UserPasswordQuestions.ContainsKey(user.UserName))
-                s_UserPasswordQuestions.Add(user.UserName, passwordAnswer);
+            if(!s_UserPasswordAnswers.ContainsKey(user.UserName))
+                s_UserPasswordAnswers.Add(user.UserName, passwordAnswer);
             else
-                s_UserPasswordQuestions[user.UserName] = passwordAnswer;
+                s_UserPasswordAnswers[user.UserName] = passwordAnswer;
         }
 
         internal static string GetPasswordAnswer(this MembershipUser user)
         {
-            if(!s_UserPasswordQuestions.ContainsKey(user.UserName))
+            if(!s_UserPasswordAnswers.ContainsKey(user.UserName))
                 throw new InvalidOperationException("MembershipUser does not have any associated password answers");
-            return s_UserPasswordQuestions[user.UserName];
+            return s_UserPasswordAnswers[user.UserName];
         }
 
         /// <summary>
@@ -77,9 +77,9 @@ namespace Norrorix.Web
         /// </summary>
         internal static string GetLoweredPasswordAnswer(this MembershipUser user)
         {
-            if(!s_UserPasswordQuestions.ContainsKey(user.UserName))
+            if(!s_UserPasswordAnswers.ContainsKey(user.UserName))
                 throw new InvalidOperationException("MembershipUser does not have any associated password answers");
-            return s_UserPasswordQuestions[user.UserName].ToLower(CultureInfo.CurrentCulture);
+            return s_UserPasswordAnswers[user.UserName].ToLower(CultureInfo.CurrentCulture);
         }
     }
 }

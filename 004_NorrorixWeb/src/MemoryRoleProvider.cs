@@ -132,11 +132,11 @@ namespace Norrorix.Web
                 throw new ArgumentNullException("username");
             if(string.IsNullOrEmpty(roleName))
                 throw new ArgumentNullException("roleName");
-            var xactions = from userRole in m_RoleUsers
+            var usersInRole = from userRole in m_RoleUsers
                            where String.Compare(userRole.Key, username, true, CultureInfo.CurrentCulture) == 0 &&
                                  userRole.Value.Contains(roleName)
                            select userRole.Key;
-            return xactions.Count() == 1;
+            return usersInRole.Count() == 1;
         }
 
         public override void RemoveUsersFromRoles(string[] usernames, string[] roleNames)
