@@ -90,8 +90,7 @@ namespace Norrorix.SmartClient.MVC
 
 		    // The factory is set before the work item exists, but it reads GlobalWorkItem only
 		    // when a request resolves a controller.
-		    ControllerFactoryEx controllerFactiory = new ControllerFactoryEx();
-            ControllerBuilder.Current.SetControllerFactory(controllerFactiory);
+            ControllerBuilder.Current.SetControllerFactory(new ControllerFactoryEx());
             // The localization service must be registered before ApplicationStart, which raises
             // the event that the handler subscribes to.
             m_SmartClientApplication.OnRegisterInternalServices += (sender, args) => args.Value.RegisterType<Interfaces.ILocalization, LocalizationHelper>();

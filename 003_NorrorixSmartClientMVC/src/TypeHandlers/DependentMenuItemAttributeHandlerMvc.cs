@@ -47,7 +47,7 @@ namespace Norrorix.SmartClient.MVC.TypeHandlers
 		        if (!string.IsNullOrEmpty(authorize.Roles))
 		        {
 		            // Comma-separated lists are split and each name trimmed, as AuthorizeAttribute
-		            // does, so "Admin, User" yields "User".
+		            // does, so "Admin, User" yields "Admin" and "User".
 		            menuItem.AddRequiredRoles(authorize.Roles.Split(',').Select(role => role.Trim()).ToArray());
 		        }
 		        if (!string.IsNullOrEmpty(authorize.Users))
