@@ -63,12 +63,10 @@ namespace Norrorix.SmartClient.IO
                     throw new InvalidOperationException("Module [" + def.ModuleName + "] does not have a filepath specified");
                 }
 
-                Assembly assembly = null;
-
                 // Assembly.LoadFile needs an absolute path, hence the resolution against the
                 // application.
                 String resolvedAssemblyPath = application.ResolveRelativePath(def.FilePath);
-                assembly = Assembly.LoadFile(resolvedAssemblyPath);
+                Assembly assembly = Assembly.LoadFile(resolvedAssemblyPath);
               
                 application.RegisterAssembly(assembly);
             }
