@@ -25,23 +25,23 @@ namespace Norrorix.Web.Tests
         [Fact]
         public void MembershipManagesUsers()
         {
-            MembershipUser ann = CreateUser("job.ann");
-            CreateUser("job.bob");
+            MembershipUser ann = CreateUser("manage.ann");
+            CreateUser("manage.bob");
 
-            Assert.True(Membership.ValidateUser("job.ann", "secret1!"));
-            Assert.Equal("job.ann@example.org", Membership.GetUser("job.ann").Email);
-            Assert.Equal("job.ann", Membership.GetUser(ann.ProviderUserKey).UserName);
-            Assert.Equal(new[] { "job.ann" }, Names(Membership.FindUsersByName("job.an")));
-            Assert.Equal(new[] { "job.bob" }, Names(Membership.FindUsersByEmail("job.bob@")));
-            Assert.Contains("job.bob", Names(Membership.GetAllUsers()));
+            Assert.True(Membership.ValidateUser("manage.ann", "secret1!"));
+            Assert.Equal("manage.ann@example.org", Membership.GetUser("manage.ann").Email);
+            Assert.Equal("manage.ann", Membership.GetUser(ann.ProviderUserKey).UserName);
+            Assert.Equal(new[] { "manage.ann" }, Names(Membership.FindUsersByName("manage.an")));
+            Assert.Equal(new[] { "manage.bob" }, Names(Membership.FindUsersByEmail("manage.bob@")));
+            Assert.Contains("manage.bob", Names(Membership.GetAllUsers()));
             Assert.Equal(0, Membership.GetNumberOfUsersOnline());
-            Assert.Equal("secret1!", Membership.Provider.GetPassword("job.ann", "REX"));
-            Assert.Throws<MembershipPasswordException>(() => Membership.Provider.GetPassword("job.ann", "Cat"));
-            Assert.True(Membership.Provider.ChangePassword("job.ann", "secret1!", "secret2!"));
-            Assert.True(Membership.Provider.ChangePasswordQuestionAndAnswer("job.ann", "secret2!", "Car?", "Volvo"));
-            Assert.Equal("start123", Membership.Provider.ResetPassword("job.ann", "Volvo"));
-            Assert.True(Membership.DeleteUser("job.ann"));
-            Assert.Null(Membership.GetUser("job.ann"));
+            Assert.Equal("secret1!", Membership.Provider.GetPassword("manage.ann", "REX"));
+            Assert.Throws<MembershipPasswordException>(() => Membership.Provider.GetPassword("manage.ann", "Cat"));
+            Assert.True(Membership.Provider.ChangePassword("manage.ann", "secret1!", "secret2!"));
+            Assert.True(Membership.Provider.ChangePasswordQuestionAndAnswer("manage.ann", "secret2!", "Car?", "Volvo"));
+            Assert.Equal("start123", Membership.Provider.ResetPassword("manage.ann", "Volvo"));
+            Assert.True(Membership.DeleteUser("manage.ann"));
+            Assert.Null(Membership.GetUser("manage.ann"));
         }
 
         [Fact]
